@@ -312,8 +312,8 @@ namespace SymWushu
             // Base breath and spirit are parsed from the label contents, so Hajime must have
             // filled those labels before this runs. A null Content would throw here. Energy uses
             // the inner and meridian parts separately rather than the summed breath and spirit.
-            // With nothing selected: 4*3 + 3 = 15.
-            suma_en = 4 * inner_breath + 4 * int.Parse(Base_breath.Content.ToString()) + inner_spirit + int.Parse(Base_spirit.Content.ToString()) + merka_en + merka_spirit + 4 * merka_breath;
+            // With nothing selected: 40 + 4*3 + 3 = 55.
+            suma_en = base_en + inner_en + 4 * inner_breath + 4 * int.Parse(Base_breath.Content.ToString()) + inner_spirit + int.Parse(Base_spirit.Content.ToString()) + merka_en + merka_spirit + 4 * merka_breath;
             suma_evade = suma_dexterity + merka_evade;
             // This keeps the half, for example stamina 3 gives 1.5.
             suma_resilience = double.Parse(suma_stamina.ToString()) / 2 + merka_resilience;
