@@ -183,64 +183,68 @@ namespace SymWushu
 
             // All eight meridian combo boxes share this handler, so the file is taken from the
             // sender rather than from a named combo box.
-            XPathDocument doc = new XPathDocument(MerkaPath + combo.SelectedItem);
-            XPathNavigator nav = doc.CreateNavigator();
-
-            // Compile a standard XPath expression
-            XPathExpression expr;
-            expr = nav.Compile("Merka");
-            XPathNodeIterator iterator = nav.Select(expr);
-
-            // Iterate on the node set
-            foreach (XPathNavigator nav2 in iterator)
+            // The file that leaves this slot is read first and its values are taken off (znak -1),
+            // then the chosen file is read and its values are added (znak 1).
+            for (int znak = e.RemovedItems.Count > 0 ? -1 : 1; znak <= 1; znak += 2)
             {
-                // Each selection adds this file's values onto the running meridian totals. Nothing
-                // is subtracted when a combo box changes or is picked again, so the totals keep
-                // growing with every selection. An element missing from the file leaves its total
-                // unchanged, and a value that is not an integer makes int.Parse throw.
-                merka_hp = nav2.SelectSingleNode("Merka_hp") == null ? merka_hp : merka_hp + int.Parse(nav2.SelectSingleNode("Merka_hp").Value);
-                merka_en = nav2.SelectSingleNode("Merka_en") == null ? merka_en : merka_en + int.Parse(nav2.SelectSingleNode("Merka_en").Value);
-                merka_evade = nav2.SelectSingleNode("Merka_evade") == null ? merka_evade : merka_evade + int.Parse(nav2.SelectSingleNode("Merka_evade").Value);
-                merka_brawn = nav2.SelectSingleNode("Merka_brawn") == null ? merka_brawn : merka_brawn + int.Parse(nav2.SelectSingleNode("Merka_brawn").Value);
-                merka_dexterity = nav2.SelectSingleNode("Merka_dexterity") == null ? merka_dexterity : merka_dexterity + int.Parse(nav2.SelectSingleNode("Merka_dexterity").Value);
-                merka_breath = nav2.SelectSingleNode("Merka_breath") == null ? merka_breath : merka_breath + int.Parse(nav2.SelectSingleNode("Merka_breath").Value);
-                merka_spirit = nav2.SelectSingleNode("Merka_spirit") == null ? merka_spirit : merka_spirit + int.Parse(nav2.SelectSingleNode("Merka_spirit").Value);
-                merka_stamina = nav2.SelectSingleNode("Merka_stamina") == null ? merka_stamina : merka_stamina + int.Parse(nav2.SelectSingleNode("Merka_stamina").Value);
-                merka_extattacc = nav2.SelectSingleNode("Merka_extattacc") == null ? merka_extattacc : merka_extattacc + int.Parse(nav2.SelectSingleNode("Merka_extattacc").Value);
-                merka_extattch = nav2.SelectSingleNode("Merka_extattch") == null ? merka_extattch : merka_extattch + int.Parse(nav2.SelectSingleNode("Merka_extattch").Value);
-                merka_mele = nav2.SelectSingleNode("Merka_mele") == null ? merka_mele : merka_mele + int.Parse(nav2.SelectSingleNode("Merka_mele").Value);
-                merka_ranged = nav2.SelectSingleNode("Merka_ranged") == null ? merka_ranged : merka_ranged + int.Parse(nav2.SelectSingleNode("Merka_ranged").Value);
-                merka_resilience = nav2.SelectSingleNode("Merka_resilience") == null ? merka_resilience : merka_resilience + int.Parse(nav2.SelectSingleNode("Merka_resilience").Value);
-                merka_intattacc = nav2.SelectSingleNode("Merka_intattacc") == null ? merka_intattacc : merka_intattacc + int.Parse(nav2.SelectSingleNode("Merka_intattacc").Value);
-                merka_intattch = nav2.SelectSingleNode("Merka_intattch") == null ? merka_intattch : merka_intattch + int.Parse(nav2.SelectSingleNode("Merka_intattch").Value);
-                merka_intattdmg = nav2.SelectSingleNode("Merka_intattdmg") == null ? merka_intattdmg : merka_intattdmg + int.Parse(nav2.SelectSingleNode("Merka_intattdmg").Value);
-                merka_isdhard = nav2.SelectSingleNode("Merka_isdhard") == null ? merka_isdhard : merka_isdhard + int.Parse(nav2.SelectSingleNode("Merka_isdhard").Value);
-                merka_isdsoft = nav2.SelectSingleNode("Merka_isdsoft") == null ? merka_isdsoft : merka_isdsoft + int.Parse(nav2.SelectSingleNode("Merka_isdsoft").Value);
-                merka_isdyang = nav2.SelectSingleNode("Merka_isdyang") == null ? merka_isdyang : merka_isdyang + int.Parse(nav2.SelectSingleNode("Merka_isdyang").Value);
-                merka_isdyin = nav2.SelectSingleNode("Merka_isdyin") == null ? merka_isdyin : merka_isdyin + int.Parse(nav2.SelectSingleNode("Merka_isdyin").Value);
-                merka_ignoreisd = nav2.SelectSingleNode("Merka_ignoreisd") == null ? merka_ignoreisd : merka_ignoreisd + int.Parse(nav2.SelectSingleNode("Merka_ignoreisd").Value);
-                merka_ignoreend = nav2.SelectSingleNode("Merka_ignoreend") == null ? merka_ignoreend : merka_ignoreend + int.Parse(nav2.SelectSingleNode("Merka_ignoreend").Value);
-                // The file stores this bonus under Merka_diff, but it is added to the internal
-                // parry total.
-                merka_intparry = nav2.SelectSingleNode("Merka_diff") == null ? merka_intparry : merka_intparry + int.Parse(nav2.SelectSingleNode("Merka_diff").Value);
+                XPathDocument doc = new XPathDocument(MerkaPath + (znak < 0 ? e.RemovedItems[0] : combo.SelectedItem));
+                XPathNavigator nav = doc.CreateNavigator();
 
-                Merka_hp.Content = merka_hp;
-                Merka_en.Content = merka_en;
-                Merka_evade.Content = merka_evade;
-                Merka_brawn.Content = merka_brawn;
-                Merka_dexterity.Content = merka_dexterity;
-                Merka_breath.Content = merka_breath;
-                Merka_spirit.Content = merka_spirit;
-                Merka_stamina.Content = merka_stamina;
-                Merka_extattacc.Content = merka_extattacc;
-                Merka_extattch.Content = merka_extattch;
-                Merka_mele.Content = merka_mele;
-                Merka_ranged.Content = merka_ranged;
-                Merka_resilience.Content = merka_resilience;
-                Merka_intattacc.Content = merka_intattacc;
-                Merka_intattch.Content = merka_intattch;
-                Merka_intattdmg.Content = merka_intattdmg;
-                Merka_intparry.Content = merka_intparry;
+                // Compile a standard XPath expression
+                XPathExpression expr;
+                expr = nav.Compile("Merka");
+                XPathNodeIterator iterator = nav.Select(expr);
+
+                // Iterate on the node set
+                foreach (XPathNavigator nav2 in iterator)
+                {
+                    // The file's values are added onto the meridian totals, or taken off them for the
+                    // file that left the slot. An element missing from the file leaves its total
+                    // unchanged, and a value that is not an integer makes int.Parse throw.
+                    merka_hp = nav2.SelectSingleNode("Merka_hp") == null ? merka_hp : merka_hp + znak * int.Parse(nav2.SelectSingleNode("Merka_hp").Value);
+                    merka_en = nav2.SelectSingleNode("Merka_en") == null ? merka_en : merka_en + znak * int.Parse(nav2.SelectSingleNode("Merka_en").Value);
+                    merka_evade = nav2.SelectSingleNode("Merka_evade") == null ? merka_evade : merka_evade + znak * int.Parse(nav2.SelectSingleNode("Merka_evade").Value);
+                    merka_brawn = nav2.SelectSingleNode("Merka_brawn") == null ? merka_brawn : merka_brawn + znak * int.Parse(nav2.SelectSingleNode("Merka_brawn").Value);
+                    merka_dexterity = nav2.SelectSingleNode("Merka_dexterity") == null ? merka_dexterity : merka_dexterity + znak * int.Parse(nav2.SelectSingleNode("Merka_dexterity").Value);
+                    merka_breath = nav2.SelectSingleNode("Merka_breath") == null ? merka_breath : merka_breath + znak * int.Parse(nav2.SelectSingleNode("Merka_breath").Value);
+                    merka_spirit = nav2.SelectSingleNode("Merka_spirit") == null ? merka_spirit : merka_spirit + znak * int.Parse(nav2.SelectSingleNode("Merka_spirit").Value);
+                    merka_stamina = nav2.SelectSingleNode("Merka_stamina") == null ? merka_stamina : merka_stamina + znak * int.Parse(nav2.SelectSingleNode("Merka_stamina").Value);
+                    merka_extattacc = nav2.SelectSingleNode("Merka_extattacc") == null ? merka_extattacc : merka_extattacc + znak * int.Parse(nav2.SelectSingleNode("Merka_extattacc").Value);
+                    merka_extattch = nav2.SelectSingleNode("Merka_extattch") == null ? merka_extattch : merka_extattch + znak * int.Parse(nav2.SelectSingleNode("Merka_extattch").Value);
+                    merka_mele = nav2.SelectSingleNode("Merka_mele") == null ? merka_mele : merka_mele + znak * int.Parse(nav2.SelectSingleNode("Merka_mele").Value);
+                    merka_ranged = nav2.SelectSingleNode("Merka_ranged") == null ? merka_ranged : merka_ranged + znak * int.Parse(nav2.SelectSingleNode("Merka_ranged").Value);
+                    merka_resilience = nav2.SelectSingleNode("Merka_resilience") == null ? merka_resilience : merka_resilience + znak * int.Parse(nav2.SelectSingleNode("Merka_resilience").Value);
+                    merka_intattacc = nav2.SelectSingleNode("Merka_intattacc") == null ? merka_intattacc : merka_intattacc + znak * int.Parse(nav2.SelectSingleNode("Merka_intattacc").Value);
+                    merka_intattch = nav2.SelectSingleNode("Merka_intattch") == null ? merka_intattch : merka_intattch + znak * int.Parse(nav2.SelectSingleNode("Merka_intattch").Value);
+                    merka_intattdmg = nav2.SelectSingleNode("Merka_intattdmg") == null ? merka_intattdmg : merka_intattdmg + znak * int.Parse(nav2.SelectSingleNode("Merka_intattdmg").Value);
+                    merka_isdhard = nav2.SelectSingleNode("Merka_isdhard") == null ? merka_isdhard : merka_isdhard + znak * int.Parse(nav2.SelectSingleNode("Merka_isdhard").Value);
+                    merka_isdsoft = nav2.SelectSingleNode("Merka_isdsoft") == null ? merka_isdsoft : merka_isdsoft + znak * int.Parse(nav2.SelectSingleNode("Merka_isdsoft").Value);
+                    merka_isdyang = nav2.SelectSingleNode("Merka_isdyang") == null ? merka_isdyang : merka_isdyang + znak * int.Parse(nav2.SelectSingleNode("Merka_isdyang").Value);
+                    merka_isdyin = nav2.SelectSingleNode("Merka_isdyin") == null ? merka_isdyin : merka_isdyin + znak * int.Parse(nav2.SelectSingleNode("Merka_isdyin").Value);
+                    merka_ignoreisd = nav2.SelectSingleNode("Merka_ignoreisd") == null ? merka_ignoreisd : merka_ignoreisd + znak * int.Parse(nav2.SelectSingleNode("Merka_ignoreisd").Value);
+                    merka_ignoreend = nav2.SelectSingleNode("Merka_ignoreend") == null ? merka_ignoreend : merka_ignoreend + znak * int.Parse(nav2.SelectSingleNode("Merka_ignoreend").Value);
+                    // The file stores this bonus under Merka_diff, but it is added to the internal
+                    // parry total.
+                    merka_intparry = nav2.SelectSingleNode("Merka_diff") == null ? merka_intparry : merka_intparry + znak * int.Parse(nav2.SelectSingleNode("Merka_diff").Value);
+
+                    Merka_hp.Content = merka_hp;
+                    Merka_en.Content = merka_en;
+                    Merka_evade.Content = merka_evade;
+                    Merka_brawn.Content = merka_brawn;
+                    Merka_dexterity.Content = merka_dexterity;
+                    Merka_breath.Content = merka_breath;
+                    Merka_spirit.Content = merka_spirit;
+                    Merka_stamina.Content = merka_stamina;
+                    Merka_extattacc.Content = merka_extattacc;
+                    Merka_extattch.Content = merka_extattch;
+                    Merka_mele.Content = merka_mele;
+                    Merka_ranged.Content = merka_ranged;
+                    Merka_resilience.Content = merka_resilience;
+                    Merka_intattacc.Content = merka_intattacc;
+                    Merka_intattch.Content = merka_intattch;
+                    Merka_intattdmg.Content = merka_intattdmg;
+                    Merka_intparry.Content = merka_intparry;
+                }
             }
 
             // This runs after the loop, so the sums are refreshed even when the file has no Merka
