@@ -122,7 +122,7 @@ namespace SymWushu
         private void Hajime()
         {
             // The help page is expected next to the data folders in the working directory.
-            web.Navigate(new System.Uri(string.Format("file:///" + Directory.GetCurrentDirectory() + "/help.html")));
+            web.Navigate(new Uri("file:///" + Directory.GetCurrentDirectory() + "/help.html"));
 
             Base_hp.Content = base_hp;
             Base_en.Content = base_en;
@@ -320,7 +320,7 @@ namespace SymWushu
             suma_en = base_en + inner_en + 4 * inner_breath + 4 * int.Parse(Base_breath.Content.ToString()) + inner_spirit + int.Parse(Base_spirit.Content.ToString()) + merka_en + merka_spirit + 4 * merka_breath;
             suma_evade = suma_dexterity + merka_evade;
             // This keeps the half, for example stamina 3 gives 1.5.
-            suma_resilience = double.Parse(suma_stamina.ToString()) / 2 + merka_resilience;
+            suma_resilience = suma_stamina / 2.0 + merka_resilience;
             // With nothing selected: 4*3 + 20*3 = 72.
             suma_parryend = 4* suma_dexterity + 20* suma_stamina + inner_mpe;
 
@@ -334,8 +334,7 @@ namespace SymWushu
             suma_intattdmg = suma_breath + merka_intattdmg;
             suma_intattch = suma_spirit + merka_intattch;
             // Spirit 3 gives 0.6, which rounds to 1. Spirit 12 gives 2.4, which rounds to 2.
-            double temp = suma_spirit * 0.2;
-            suma_isd = inner_isd + int.Parse(Math.Round(temp, 0, MidpointRounding.AwayFromZero).ToString());
+            suma_isd = inner_isd + (int)Math.Round(suma_spirit * 0.2, 0, MidpointRounding.AwayFromZero);
             // All four ISD values share the same inner and spirit part and differ only by their
             // meridian bonus.
             suma_isdhard = suma_isd + merka_isdhard;
