@@ -3,7 +3,7 @@ using System.Windows;
 namespace SymWushu
 {
     /// <summary>
-    /// App.xaml 的交互逻辑
+    /// Logika interakcji dla klasy App.xaml
     /// </summary>
     public partial class App : Application
     {
